@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using AlnoRo.Database;
 using Xamarin.Forms;
 using SQLite;
-using AlnoRo.RestTime;
 
 namespace AlnoRo
 {

@@ -1,0 +1,7 @@
+namespace AlnoRo.Database
+{
+    public class Appointment
+    {
+        public int ID { get; set; }
+    }
+}

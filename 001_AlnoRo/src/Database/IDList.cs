@@ -1,0 +1,7 @@
+namespace AlnoRo.Database
+{
+    public class IDList
+    {
+        public int ID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.ObjectModel;
+
+namespace AlnoRo
+{
+    public class GroupedAlnoRoEmployment : ObservableCollection<AlnoRoEmployment>
+    {
+        public string LongName { get; set; }
+        public string ShortName { get; set; }
+    }
+}

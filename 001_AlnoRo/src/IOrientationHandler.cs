@@ -1,0 +1,8 @@
+namespace AlnoRo
+{
+    public interface IOrientationHandler
+    {
+        void ForcePortrait();
+        void ForceLandscape();
+    }
+}

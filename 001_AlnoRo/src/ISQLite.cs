@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace AlnoRo
+{
+    public interface ISQLite
+    {
+        SQLiteAsyncConnection GetConnection();
+    }
+}
