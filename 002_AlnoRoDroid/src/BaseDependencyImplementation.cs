@@ -1,6 +1,4 @@
 using Android.Content;
-using Android.Graphics;
-using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 

@@ -1,9 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using Android.OS;
 using Android.Gms.Common;
 using System.Collections.Generic;
@@ -26,7 +23,7 @@ namespace AlnoRo.Droid
     {
         public static List<int> IDList;
         private string version;
-        private static String path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+        internal static String path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
         protected override void OnCreate(Bundle bundle)
         {
 

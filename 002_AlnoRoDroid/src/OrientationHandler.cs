@@ -1,6 +1,8 @@
 using Android.Content.PM;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(AlnoRo.Droid.OrientationHandler))]
+
 namespace AlnoRo.Droid
 {
     /// <summary>
