@@ -20,9 +20,10 @@ namespace AlnoRo.Tools
         }
 
         /// <summary>
-        /// All WebPost overloads that take no URL post to this endpoint.
+        /// All WebPost overloads that take no URL post to this endpoint: the environment variable
+        /// PIA_URL, else the sync server's address.
         /// </summary>
-        private const String PIA_URL = "https://sync.example/pia/app/app.php";
+        private static readonly String PIA_URL = Environment.GetEnvironmentVariable("PIA_URL") ?? "https://sync.example/pia/app/app.php";
 
         /// <summary>
         /// String.Split on these character arrays splits on CR and LF separately, so a CRLF line

@@ -105,12 +105,6 @@ namespace AlnoRo.Tools
                     }
                 }
             }
-            else
-            {
-                // With no pending confirmations or refusals, the method returns here and no
-                // download or delete-marking takes place, even when candidacies were uploaded.
-                return res;
-            }
 
             // Refresh date
             l = new List<String>();
