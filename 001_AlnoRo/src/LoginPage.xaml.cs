@@ -25,10 +25,11 @@ namespace AlnoRo
                 await DisplayAlert("Anmeldung", "Bitte Space, E-Mail und Passwort eingeben.", "OK");
                 return;
             }
+            string space = SpaceEntry.Text.Trim();
             await App.Database.SaveLogin(new AlnoRoLogin { ID = 0, Email = EmailEntry.Text.Trim(), Password = PasswordEntry.Text });
             await App.Database.ClearSpaces();
-            await App.Database.InsertSpace(new Space { Space_Name = SpaceEntry.Text.Trim(), Is_Active = 1 });
-            MessagingCenter.Send(this, "FCMTopic", SpaceEntry.Text.Trim());
+            await App.Database.InsertSpace(new Space { Space_Name = space, Is_Active = 1 });
+            MessagingCenter.Send(this, "FCMTopic", space);
             MessagingCenter.Send(this, "Get that token!");
         }
     }

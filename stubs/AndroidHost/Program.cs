@@ -84,9 +84,9 @@ namespace AndroidHost
                 case Button button: Console.WriteLine("  <" + button.Text + ">"); break;
                 case ListView list:
                     int group = 0;
+                    string name = ((Binding)list.GroupDisplayBinding).Path;
                     foreach (IEnumerable items in list.ItemsSource ?? new object[0])
                     {
-                        string name = ((Binding)list.GroupDisplayBinding).Path;
                         Console.WriteLine("  " + group++ + " " + items.GetType().GetProperty(name).GetValue(items));
                         int row = 0;
                         foreach (object item in items)

@@ -56,15 +56,16 @@ namespace SyncServer
         {
             string body = new StreamReader(context.Request.InputStream).ReadToEnd();
             Dictionary<string, string> form = body.Split('&').Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => Uri.UnescapeDataString(p.Length > 1 ? p[1] : ""));
+            string mode = form.GetValueOrDefault("mode"), module = form.GetValueOrDefault("module");
             string answer = null;
             lock (data)
             {
                 Dictionary<string, string> user = Authenticate(context.Request.Headers["Authorization"]);
                 if (user == null)
                     context.Response.StatusCode = 401;
-                else if (form.GetValueOrDefault("mode") == "upload" && (form.GetValueOrDefault("module") == "planbcandidacy" || form.GetValueOrDefault("module") == "planbemployment"))
+                else if (mode == "upload" && (module == "planbcandidacy" || module == "planbemployment"))
                     answer = Upload(user, Decode(form["data"]));
-                else if (form.GetValueOrDefault("mode") == "download" && form.GetValueOrDefault("module") == "planbcandidacy")
+                else if (mode == "download" && module == "planbcandidacy")
                     answer = Download(user, Decode(form["space"]), form["querydate"]);
                 else
                     context.Response.StatusCode = 400;
