@@ -38,6 +38,10 @@ namespace AlnoRo.Tests
             Host.Store.InsertEmploment(employment).Wait();
             Host.Store.InsertEmploment(Host.Employment(7, "Firma", 1)).Wait();
             Assert.False(Host.Store.GetAllEmployments().Result.Single().Deleted);
+            Host.Store.InsertID(employment).Wait();
+            Assert.Equal(new[] { 7 }, Host.Store.GetIDList().Result);
+            Host.Store.InsertAppointment(new Appointment { ID = 9 }).Wait();
+            Assert.Equal(new[] { 9 }, Host.Store.GetAngIDList().Result);
         }
 
         [Fact]

@@ -239,21 +239,21 @@ namespace AlnoRo
             // The date bounds are built from DateTime.ToString in the current culture and compared
             // as text, so the result depends on the stored Date format matching that text, for
             // example from today to six days ahead.
-            return await database.QueryAsync<int>("Select [ID] FROM [AlnoRoEmployment] WHERE COALESCE([Deleted], 0) = 0 AND [DATE] BETWEEN '" + DateTime.Today + "' AND '" + DateTime.Today.AddDays(6) + "'");
+            return await database.QueryScalarsAsync<int>("Select [ID] FROM [AlnoRoEmployment] WHERE COALESCE([Deleted], 0) = 0 AND [DATE] BETWEEN '" + DateTime.Today + "' AND '" + DateTime.Today.AddDays(6) + "'");
         }
      
      
         public async Task<List<int>> GetAngIDList()
         {
             string temp = "Select [ID] From [Appointment]";
-            return await database.QueryAsync<int>(temp);
+            return await database.QueryScalarsAsync<int>(temp);
         }
 
       
 
         public async Task<List<int>> GetIDList()
         {
-            return await database.QueryAsync<int>("Select [ID] FROM [IDList]");
+            return await database.QueryScalarsAsync<int>("Select [ID] FROM [IDList]");
         }
 
       

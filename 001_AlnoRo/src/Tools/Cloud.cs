@@ -98,11 +98,9 @@ namespace AlnoRo.Tools
 
         public static async Task<String> WebPost(String AModule, String AMode, String AVersion, List<String> AParams, String InAuth_User, String InAuth_Pass) {
             if(AParams==null) AParams = new List<string>();
-            // IndexOf compares whole entries, and entries have the form "module=...", so these
-            // checks never find a match and the parameters are always appended.
-            if(AParams.IndexOf("module")<0) AParams.Add("module=" + AModule);
-            if (AParams.IndexOf("mode") < 0) AParams.Add("mode=" + AMode);
-            if (AParams.IndexOf("version") < 0) AParams.Add("version=" + AVersion);
+            if(AParams.FindIndex(p => p.StartsWith("module="))<0) AParams.Add("module=" + AModule);
+            if (AParams.FindIndex(p => p.StartsWith("mode=")) < 0) AParams.Add("mode=" + AMode);
+            if (AParams.FindIndex(p => p.StartsWith("version=")) < 0) AParams.Add("version=" + AVersion);
             return await WebPost(Cloud.PIA_URL, AParams, InAuth_User, InAuth_Pass);
         }
 
