@@ -86,11 +86,11 @@ namespace AlnoRo.Tests
         {
             NavigationPage navigation = new NavigationPage(new ContentPage());
             Application.Current = new Application { MainPage = navigation };
-            Assert.False(BackButtonHandlercs.DoBack);
+            Assert.False(BackButtonHandler.DoBack);
             navigation.PushAsync(new ContentPage()).Wait();
-            Assert.True(BackButtonHandlercs.DoBack);
+            Assert.True(BackButtonHandler.DoBack);
             Application.Current.MainPage = new ContentPage();
-            Assert.True(BackButtonHandlercs.DoBack);
+            Assert.True(BackButtonHandler.DoBack);
         }
     }
 }
