@@ -69,13 +69,13 @@ namespace AlnoRo.Tests
         public void ListGroupsByStatusInDateOrderWithoutDeletedAndTapsOpenTheirPages()
         {
             Host.Reset("anna@example.com");
-            Host.Store.InsertEmploment(Host.Employment(1, "Later open", 3)).Wait();
-            Host.Store.InsertEmploment(Host.Employment(2, "Confirmed", 2, confirmed: DateTime.UtcNow)).Wait();
-            Host.Store.InsertEmploment(Host.Employment(3, "Refused", 2, confirmed: DateTime.UtcNow, refused: DateTime.UtcNow)).Wait();
+            Host.Store.InsertEmployment(Host.Employment(1, "Later open", 3)).Wait();
+            Host.Store.InsertEmployment(Host.Employment(2, "Confirmed", 2, confirmed: DateTime.UtcNow)).Wait();
+            Host.Store.InsertEmployment(Host.Employment(3, "Refused", 2, confirmed: DateTime.UtcNow, refused: DateTime.UtcNow)).Wait();
             AlnoRoEmployment deleted = Host.Employment(4, "Deleted", 1);
             deleted.Deleted = true;
-            Host.Store.InsertEmploment(deleted).Wait();
-            Host.Store.InsertEmploment(Host.Employment(5, "Sooner open", 1)).Wait();
+            Host.Store.InsertEmployment(deleted).Wait();
+            Host.Store.InsertEmployment(Host.Employment(5, "Sooner open", 1)).Wait();
             OpenList();
             Assert.Equal(new[] { new[] { " Zu Bestätigende", "Sooner open", "Later open" }, new[] { "Bestätigt", "Confirmed" }, new[] { "Abgelehnt", "Refused" } }, Groups());
 
@@ -97,10 +97,10 @@ namespace AlnoRo.Tests
         {
             Host.Reset("anna@example.com");
             Host.Store.InsertConfig(new Config { Name = "AUFTRAG_BEST_MODE", Value = "3" }).Wait();
-            Host.Store.InsertEmploment(Host.Employment(1, "Open", 1)).Wait();
+            Host.Store.InsertEmployment(Host.Employment(1, "Open", 1)).Wait();
             AlnoRoEmployment deleted = Host.Employment(2, "Deleted", 2);
             deleted.Deleted = true;
-            Host.Store.InsertEmploment(deleted).Wait();
+            Host.Store.InsertEmployment(deleted).Wait();
             OpenList();
             Assert.Equal(new[] { new[] { "Zugeteilt", "Open", "Deleted" } }, Groups());
             List.NotifyRowTapped(0, 0, null);
@@ -112,8 +112,8 @@ namespace AlnoRo.Tests
         public void ConfirmAndRefuseStoreTheAnswerAndRegroup()
         {
             Host.Reset("anna@example.com");
-            Host.Store.InsertEmploment(Host.Employment(1, "First", 1)).Wait();
-            Host.Store.InsertEmploment(Host.Employment(2, "Second", 2)).Wait();
+            Host.Store.InsertEmployment(Host.Employment(1, "First", 1)).Wait();
+            Host.Store.InsertEmployment(Host.Employment(2, "Second", 2)).Wait();
             OpenList();
             List.NotifyRowTapped(0, 0, null);
             Host.Until(() => Host.Current is EmploymentNotAcceptedTab);
@@ -123,7 +123,7 @@ namespace AlnoRo.Tests
             ShowList(() => Host.Current.FindByName<Button>("RefuseButton").SendClicked());
 
             Assert.Equal(new[] { new[] { "Bestätigt", "First" }, new[] { "Abgelehnt", "Second" } }, Groups());
-            EmploymentToDo[] todos = Host.Store.GetAllEmploymentToDO().Result.OrderBy(t => t.EINSATZ_ID).ToArray();
+            EmploymentToDo[] todos = Host.Store.GetAllEmploymentToDo().Result.OrderBy(t => t.EINSATZ_ID).ToArray();
             Assert.Equal(new[] { true, false }, todos.Select(t => t.BESTAETIGT));
             AlnoRoEmployment first = Host.Store.GetAllEmployments().Result.Single(e => e.ID == 1);
             Assert.Equal(todos[0].AENDERUNG_AM_UTC, first.BESTAETIGT_AM);
@@ -139,10 +139,10 @@ namespace AlnoRo.Tests
             Host.Store.InsertConfig(new Config { Name = "USE_SHORTNAME", Value = "1" }).Wait();
             AlnoRoEmployment withPhone = Host.Employment(1, "Müller GmbH", 1, confirmed: DateTime.UtcNow);
             withPhone.Phone = "+49 30 1234";
-            Host.Store.InsertEmploment(withPhone).Wait();
+            Host.Store.InsertEmployment(withPhone).Wait();
             AlnoRoEmployment withNote = Host.Employment(2, "Schulz AG", 2, confirmed: DateTime.UtcNow);
             withNote.Note = "Tor 3";
-            Host.Store.InsertEmploment(withNote).Wait();
+            Host.Store.InsertEmployment(withNote).Wait();
             OpenList();
             List.NotifyRowTapped(0, 0, null);
             Host.Until(() => Host.Current is EmploymentAcceptedTab page && page.FindByName<Label>("FirmaName").Text == "Mül" && !page.FindByName<StackLayout>("NoteStack").IsVisible);

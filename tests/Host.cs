@@ -59,7 +59,7 @@ namespace AlnoRo.Tests
             Store.DeleteAllEmployments().Wait();
             Store.ClearConfig().Wait();
             Store.DeleteToken().Wait();
-            foreach (EmploymentToDo todo in Store.GetAllEmploymentToDO().Result)
+            foreach (EmploymentToDo todo in Store.GetAllEmploymentToDo().Result)
                 Store.DeleteEmploymentToDo(todo).Wait();
             foreach (CandidacyToDo todo in Store.GetAllCandidacyToDo().Result)
                 Store.DeleteCandidacyToDo(todo).Wait();

@@ -32,11 +32,11 @@ namespace AlnoRo.Tests
             Assert.Equal(new[] { "new@example.com" }, Host.Store.GetAllLogins().Result.Select(l => l.Email));
             Host.Store.InsertEmploymentToDo(new EmploymentToDo { EINSATZ_ID = 7, BESTAETIGT = true }).Wait();
             Host.Store.InsertEmploymentToDo(new EmploymentToDo { EINSATZ_ID = 7, BESTAETIGT = false }).Wait();
-            Assert.False(Host.Store.GetAllEmploymentToDO().Result.Single().BESTAETIGT);
+            Assert.False(Host.Store.GetAllEmploymentToDo().Result.Single().BESTAETIGT);
             AlnoRoEmployment employment = Host.Employment(7, "Firma", 1);
             employment.Deleted = true;
-            Host.Store.InsertEmploment(employment).Wait();
-            Host.Store.InsertEmploment(Host.Employment(7, "Firma", 1)).Wait();
+            Host.Store.InsertEmployment(employment).Wait();
+            Host.Store.InsertEmployment(Host.Employment(7, "Firma", 1)).Wait();
             Assert.False(Host.Store.GetAllEmployments().Result.Single().Deleted);
             Host.Store.InsertID(employment).Wait();
             Assert.Equal(new[] { 7 }, Host.Store.GetIDList().Result);

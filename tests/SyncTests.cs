@@ -57,12 +57,12 @@ namespace AlnoRo.Tests
             Host.Store.InsertEmploymentToDo(new EmploymentToDo { EINSATZ_ID = 12, BESTAETIGT = true, AENDERUNG_AM_UTC = answered }).Wait();
             Host.Store.InsertEmploymentToDo(new EmploymentToDo { EINSATZ_ID = 21, BESTAETIGT = false, AENDERUNG_AM_UTC = answered }).Wait();
             Host.Store.InsertCandidacyToDo(new CandidacyToDo { EINSATZ_ID = 11, BEWORBEN_AM_UTC = answered }).Wait();
-            Host.Store.InsertEmploment(Host.Employment(50, "Gone", 1)).Wait();
+            Host.Store.InsertEmployment(Host.Employment(50, "Gone", 1)).Wait();
             _ = Server.Value;
             Host.Start();
             Host.Until(() => Host.Store.GetAllEmployments().Result.Any(e => e.ID == 50 && e.Deleted));
 
-            Assert.Equal(new[] { 21 }, Host.Store.GetAllEmploymentToDO().Result.Select(t => t.EINSATZ_ID));
+            Assert.Equal(new[] { 21 }, Host.Store.GetAllEmploymentToDo().Result.Select(t => t.EINSATZ_ID));
             Assert.Empty(Host.Store.GetAllCandidacyToDo().Result);
             Assert.Contains("anna@example.com: 11|CHANGE|20261201083000|| OK", Host.Output);
             AlnoRoEmployment confirmed = Host.Store.GetAllEmployments().Result.Single(e => e.ID == 12);

@@ -171,7 +171,7 @@ namespace AlnoRo
 
         // Employments
 
-        public async Task<IEnumerable<EmploymentToDo>> GetAllEmploymentToDO()
+        public async Task<IEnumerable<EmploymentToDo>> GetAllEmploymentToDo()
         {
             return await database.Table<EmploymentToDo>().ToListAsync();
         }
@@ -209,7 +209,7 @@ namespace AlnoRo
             await database.UpdateAsync(toBeUpdated);
         }
 
-        public async Task InsertEmploment(AlnoRoEmployment AInsert)
+        public async Task InsertEmployment(AlnoRoEmployment AInsert)
         {
             // Delete-then-insert replaces a downloaded employment entirely, which also resets a
             // Deleted flag set by an earlier sync.

@@ -69,7 +69,7 @@ namespace AlnoRo.Tools
                     }
                 }
             }
-            IEnumerable<EmploymentToDo> tmpListE = await App.Database.GetAllEmploymentToDO();
+            IEnumerable<EmploymentToDo> tmpListE = await App.Database.GetAllEmploymentToDo();
 
             cKeyVal = "";
             foreach (EmploymentToDo item in tmpListE)
@@ -158,7 +158,7 @@ namespace AlnoRo.Tools
 
                     // Each download replaces the stored row, so local edits to an employment are
                     // overwritten.
-                    await App.Database.InsertEmploment(pe);
+                    await App.Database.InsertEmployment(pe);
                 }
             }
 
