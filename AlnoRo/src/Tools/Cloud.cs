@@ -114,9 +114,9 @@ namespace AlnoRo.Tools
             request.ContentType = "application/x-www-form-urlencoded";
             request.Method = "POST";
 
-            var credentitals = AUTH_USER + ":" + AUTH_PASS;
-            var encodedCredentitals = System.Convert.ToBase64String(Encoding.UTF8.GetBytes(credentitals));
-            var auth = "Basic " + encodedCredentitals;
+            var credentials = AUTH_USER + ":" + AUTH_PASS;
+            var encodedCredentials = System.Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
+            var auth = "Basic " + encodedCredentials;
             // Basic authentication sends the user name and password only Base64-encoded, with no
             // hashing.
             request.Headers["Authorization"] = auth;
