@@ -245,8 +245,7 @@ namespace AlnoRo
      
         public async Task<List<int>> GetAngIDList()
         {
-            string temp = "Select [ID] From [Appointment]";
-            return await database.QueryScalarsAsync<int>(temp);
+            return await database.QueryScalarsAsync<int>("Select [ID] From [Appointment]");
         }
 
       

@@ -78,15 +78,14 @@ namespace AlnoRo.Tools
             int Minute = Convert.ToInt32(ASync.Substring(2, 2));
             int Second = Convert.ToInt32(ASync.Substring(4, 2));
 
-            DateTime tmp = AConvDate;
-            int Year = tmp.Year;
-            int Month = tmp.Month;
-            int Day = tmp.Day;
+            int Year = AConvDate.Year;
+            int Month = AConvDate.Month;
+            int Day = AConvDate.Day;
 
             // The UTC time of day is placed on the date of AConvDate and then converted to local
             // time, so "123000" on a UTC+2 day gives 14:30.
-            DateTime tmp2 = new DateTime(Year, Month, Day, Hour, Minute, Second);
-            return tmp2.ToLocalTime();
+            DateTime tmp = new DateTime(Year, Month, Day, Hour, Minute, Second);
+            return tmp.ToLocalTime();
         }
         #endregion
 
