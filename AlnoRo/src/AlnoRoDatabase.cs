@@ -328,7 +328,7 @@ namespace AlnoRo
 
         #region Singleton
         /// <summary>
-        /// Unused by the methods shown.
+        /// Not used by any method.
         /// </summary>
         static object locker = new object();
 

@@ -18,7 +18,7 @@ namespace AlnoRo
         public EmploymentPage()
         {
             this.InitializeComponent();
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
                 this.EmploymentList.SeparatorVisibility = SeparatorVisibility.None;
             this.EmploymentList.ItemTapped += async (sender, e) => {
                 AlnoRoEmployment employment = e.Item as AlnoRoEmployment;
